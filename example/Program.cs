@@ -1,7 +1,7 @@
-// The start. It does the engine's part: builds the scene the editor would hold and plays it from typed
-// lines, printing after each what the screen shows. "<keys> [steps]" holds keys for that many steps
-// (default 1): w a s d move, f holds the mouse button (a line without f releases it: that fires), .
-// holds nothing. "restart" presses the end screen's restart button.
+// The start: it does the engine's part, building the scene the editor would hold, and plays it from
+// typed lines, printing what the screen shows after each. "<keys> [steps]" holds keys for that many
+// steps (default 1): w a s d move, f the mouse button (released by a line without f, which fires),
+// . nothing. "restart" presses the end screen's button.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -94,7 +94,7 @@ public static class Program
 		scoreText = Make("ScoreText").AddComponent<Text>();
 		powerText = Make("PowerText").AddComponent<Text>();
 		powerText.fontSize = 36;
-		powerText.color = new Color32(188, 188, 188, 255);
+		powerText.color = new(188, 188, 188, 255);
 		powerSlider = Make("PowerSlider").AddComponent<Slider>();
 
 		var gameEndObject = Make("GameEndCanvas");
@@ -111,7 +111,7 @@ public static class Program
 		Add<Tips>(tipsObject, ("tips", tips));
 
 		var explosion = Make("Explosion", tag: "Explosion", prefab: true);
-		enemyPrefabs = new List<GameObject>();
+		enemyPrefabs = new();
 		foreach (var name in new[] { "CircleEnemy", "SquareEnemy", "HexagonEnemy" }) {
 			var enemy = Make(name, tag: "Enemy", prefab: true);
 			enemy.AddComponent<Rigidbody2D>();
@@ -122,12 +122,12 @@ public static class Program
 		bulletPrefab = Make("Bullet", tag: "Bullet", prefab: true);
 		bulletPrefab.AddComponent<Rigidbody2D>();
 		var bulletCollider = bulletPrefab.AddComponent<Collider2D>();
-		bulletCollider.size = new Vector2(0.2f, 0.2f);
+		bulletCollider.size = new(0.2f, 0.2f);
 		bulletCollider.isTrigger = true;
 		Add<Bullet>(bulletPrefab);
 		enemyManager = Add<EnemyManager>(Make("EnemyManager"), ("enemys", enemyPrefabs));
 
-		Make("Edge", -9.5f, "Edge").AddComponent<Collider2D>().size = new Vector2(1, 20);
+		Make("Edge", -9.5f, "Edge").AddComponent<Collider2D>().size = new(1, 20);
 
 		var ship = Make("Ship", tag: "Player");
 		var animator = ship.AddComponent<Animator>();

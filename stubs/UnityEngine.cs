@@ -1,5 +1,5 @@
-// A stand-in for the Unity engine, with only what src/ and the start call: a fixed-step loop, messages,
-// coroutines, tags, box-only 2D physics, input set by the start, sounds written as lines. It draws nothing.
+// A stand-in for the Unity engine: only what src/ and the start call. A fixed-step loop, messages,
+// coroutines, tags, box-only 2D physics, input set by the start, sounds as lines. It draws nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -275,7 +275,12 @@ namespace UnityEngine
 		{
 			var method = behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (behaviour) {
-				method?.Invoke(behaviour, args);
+				try {
+					method?.Invoke(behaviour, args);
+				}
+				catch (TargetInvocationException e) {
+					Debug.Log(e.InnerException);
+				}
 			}
 		}
 
