@@ -51,7 +51,7 @@ public class EnemyController : MonoBehaviour
 		}
 		else if (col.gameObject.CompareTag("Edge")) {
 			// Reaching the left edge ends the game, as a hit on the player does.
-			GameObject.FindGameObjectWithTag("Player").GetComponent<Player>().Die();
+			GameObject.FindGameObjectWithTag("Player")?.GetComponent<Player>().Die();
 			Die();
 		}
 		else if (col.gameObject.CompareTag("Player")) {

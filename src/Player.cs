@@ -81,12 +81,12 @@ public class Player : MonoBehaviour
 
 		// Diagonal input is scaled by 0.75, so diagonal speed is about 1.06 times the straight
 		// speed instead of 1.41.
+		float diagonal = 1;
 		if (horizontal != 0 && vertical != 0) {
-			horizontal *= 0.75f;
-			vertical *= 0.75f;
+			diagonal = 0.75f;
 		}
 		if(isAlive)
-			rb2d.velocity = new Vector2(horizontal * speed, vertical * speed);
+			rb2d.velocity = new Vector2(horizontal * diagonal * speed, vertical * diagonal * speed);
 
 		powerText.text = $"POWER: {power}";
 		powerSlider.value = power;
@@ -141,6 +141,7 @@ public class Player : MonoBehaviour
 			gameEnd.ShowGameEndScreen();
 			// Spawning is stopped before enemies are killed so none are replaced.
 			enemyManager.GameEnd();
+			EnemyController.OnEnemyKilled -= IncrementScore;
 			foreach (GameObject meteor in GameObject.FindGameObjectsWithTag("Enemy")) {
 				meteor.GetComponent<EnemyController>().Die();
 			}

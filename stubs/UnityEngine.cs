@@ -219,7 +219,7 @@ namespace UnityEngine
 					nearest = near;
 				}
 			}
-			return new RaycastHit2D(nearest < float.MaxValue ? (Vector3)origin + (Vector3)direction * nearest : default(Vector3));
+			return new RaycastHit2D(nearest < float.MaxValue ? (Vector3)origin + (Vector3)direction * nearest : default);
 		}
 	}
 
@@ -275,12 +275,7 @@ namespace UnityEngine
 		{
 			var method = behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (behaviour) {
-				try {
-					method?.Invoke(behaviour, args);
-				}
-				catch (TargetInvocationException e) {
-					Debug.Log(e.InnerException);
-				}
+				method?.Invoke(behaviour, args);
 			}
 		}
 

@@ -167,6 +167,7 @@ public class GameTests : IDisposable
 		Play(". 20");
 		Assert.Contains("sound: Explosion\nsound: GameEnd", output.ToString());
 		Assert.False(music.isPlaying || Tagged("Enemy").Any() || Ship.GetComponent<Animator>().GetBool("isAlive"));
+		Assert.Equal("SCORE: 0", scoreText.text);
 		var position = Ship.transform.position;
 		Play("df 10");
 		Play(". 150");
